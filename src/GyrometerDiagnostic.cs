@@ -161,7 +161,7 @@ public class GyrometerDiagnostic : BaseDiagnosticPlugin
         };
 
         // The cancellation token given to Task.Run only stops the work if cancellation is
-        // requested before it starts; once running, only InvokeUI receives the token.
+        // requested before it starts; once running, InvokeUI and the polling delay receive the token.
         return await Task.Run(async () =>
         {
             var progressPercentage = 0f;
@@ -179,12 +179,11 @@ public class GyrometerDiagnostic : BaseDiagnosticPlugin
                     // The UI test is started for one device at a time; the loop below polls until
                     // the UI reports a status.
                     await _uiEngineInterfaceProxy.InvokeUI(IdmName, 0, itemId, null, cancellationToken);
-                    // Polls once a second until the status is non-empty; there is no timeout here
-                    // and the delay ignores the cancellation token, so a status that stays empty
-                    // keeps this loop running.
+                    // Polls once a second until the status is non-empty; there is no timeout here,
+                    // so a status that stays empty keeps this loop running until cancellation.
                     while (testFinalResult == string.Empty)
                     {
-                        await Task.Delay(TimeSpan.FromSeconds(1));
+                        await Task.Delay(TimeSpan.FromSeconds(1), cancellationToken);
                         var testStatusInfoJson = await _uiEngineInterfaceProxy.GetTestStatus();
                         testFinalResult = testStatusInfoJson;
                     }
@@ -203,8 +202,8 @@ public class GyrometerDiagnostic : BaseDiagnosticPlugin
             }
             catch (Exception e)
             {
-                // Any exception, including cancellation from InvokeUI, is reported as an error
-                // result rather than thrown to the caller.
+                // Any exception, including cancellation from InvokeUI or the polling delay, is
+                // reported as an error result rather than thrown to the caller.
                 progressData.Result = ResultType.Error;
                 progressData.ResultKey = GetMappedResultKey(progressData.Result);
 

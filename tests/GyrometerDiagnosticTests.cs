@@ -66,13 +66,17 @@ public class GyrometerDiagnosticTests : IDisposable
     }
 
     [Fact]
-    public async Task AFailingOrMissingUiEngineGivesNoPass()
+    public async Task AFailingSilentOrMissingUiEngineGivesNoPass()
     {
         var failed = await RunAsync(["DEV_A"], new AnsweringUiEngine(null, fails: true), new RecordingProgress());
         var withoutUiEngine = await RunAsync(["DEV_A"], null, new RecordingProgress());
+        using var cancellation = new CancellationTokenSource();
+        var silent = await RunAsync(["DEV_A"], new AnsweringUiEngine(null, silentUntil: cancellation), new RecordingProgress(), cancellation.Token)
+            .WaitAsync(TimeSpan.FromSeconds(10));
 
         Assert.Equal((false, "Error"), (failed[0].Item.OverallResult.Result, failed[0].Item.OverallResult.ResultString));
         Assert.False(withoutUiEngine[0].Item.OverallResult.Result);
+        Assert.Equal((false, "Error"), (silent[0].Item.OverallResult.Result, silent[0].Item.OverallResult.ResultString));
     }
 
     private GyrometerDiagnostic CreateDiagnostic(string configuration)
@@ -82,13 +86,13 @@ public class GyrometerDiagnosticTests : IDisposable
         return new GyrometerDiagnostic(new HostAgent());
     }
 
-    private async Task<List<DiagnosticsDatatypeItem<GyrometerDiagnosticResult>>> RunAsync(List<string> itemIds, uiEngineServerInterfaces? uiEngine, IProgress<ProgressUpdate> progress)
+    private async Task<List<DiagnosticsDatatypeItem<GyrometerDiagnosticResult>>> RunAsync(List<string> itemIds, uiEngineServerInterfaces? uiEngine, IProgress<ProgressUpdate> progress, CancellationToken cancellationToken = default)
     {
         var diagnostic = CreateDiagnostic(TwoGyrometers);
         var method = typeof(GyrometerDiagnostic).GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
             .Single(m => m.IsDefined(typeof(DiagnosticMethodAttribute)));
         var arguments = new GyrometerDiagnosticArguments(GyrometerDiagnosticType.Functional) { UiEngineInterfaceProxy = uiEngine };
-        return await (Task<List<DiagnosticsDatatypeItem<GyrometerDiagnosticResult>>>)method.Invoke(diagnostic, [itemIds, arguments, progress, CancellationToken.None])!;
+        return await (Task<List<DiagnosticsDatatypeItem<GyrometerDiagnosticResult>>>)method.Invoke(diagnostic, [itemIds, arguments, progress, cancellationToken])!;
     }
 
     private class RecordingProgress : IProgress<ProgressUpdate>
@@ -98,17 +102,19 @@ public class GyrometerDiagnosticTests : IDisposable
         public void Report(ProgressUpdate value) => Updates.Add(value);
     }
 
-    private class AnsweringUiEngine(string? passingItemId, bool fails = false) : uiEngineServerInterfaces
+    private class AnsweringUiEngine(string? passingItemId, bool fails = false, CancellationTokenSource? silentUntil = null) : uiEngineServerInterfaces
     {
         private string _itemId = string.Empty;
 
         public Task InvokeUI(string idmName, int mode, string itemId, object? parameters, CancellationToken cancellationToken)
         {
             _itemId = fails ? throw new InvalidOperationException("The UI engine is gone.") : itemId;
+            silentUntil?.CancelAfter(TimeSpan.FromSeconds(2));
             return Task.CompletedTask;
         }
 
-        public Task<string> GetTestStatus() => Task.FromResult(JsonSerializer.Serialize(new { Status = _itemId == passingItemId ? "Passed" : "Failed" }));
+        public Task<string> GetTestStatus() =>
+            Task.FromResult(silentUntil != null ? string.Empty : JsonSerializer.Serialize(new { Status = _itemId == passingItemId ? "Passed" : "Failed" }));
 
         public Task<string> GetTestErrorCodes() => Task.FromResult(string.Empty);
     }
