@@ -26,15 +26,12 @@ public class GyrometerRetriever(IDtpLog log) : IGyrometerRetriever
             {
                 return [];
             }
-            // The default CommodityType value is passed for every entry.
-            const CommodityType commodityType = default;
             var resultList = new List<CommodityDataCommonFormat>(gyrometerDataListEx.Count);
             var metadata = new GyrometerDiagnosticResult().Metadata;
             foreach (var productData in gyrometerDataListEx)
             {
-                CommodityDataCommonFormat commonData = CommodityDataCommonFormat.GetCommonType(metadata,
-                    productData.Info, productData.ItemId, showInUI: true, commodityType);
-                resultList.Add(commonData);
+                resultList.Add(CommodityDataCommonFormat.GetCommonType(metadata,
+                    productData.Info, productData.ItemId, showInUI: true, commodityType: default));
             }
 
             return resultList;
@@ -69,9 +66,7 @@ public class GyrometerRetriever(IDtpLog log) : IGyrometerRetriever
             // the telemetry list.
             if (gyrometerData == null)
             {
-                const string errorMessage = GyrometerDiagnostic.CollectErrorMessage;
-                const string logMessage = $"{nameof(GetAllGyrometerData)}: Fail to get this product info, skip to next.";
-                _log.Error(errorMessage).Debug(logMessage);
+                _log.Error(GyrometerDiagnostic.CollectErrorMessage).Debug($"{nameof(GetAllGyrometerData)}: Fail to get this product info, skip to next.");
                 continue;
             }
 
@@ -86,13 +81,13 @@ public class GyrometerRetriever(IDtpLog log) : IGyrometerRetriever
         try
         {
             //To ensure id uniqueness, name it as "Gyrometer_X". X is the device instance id (Device ID).
-            var gyrometerData = new GyrometerDataEx
+            return new GyrometerDataEx
             {
                 ItemId = $"Gyrometer_{gyrometerInfo.DeviceInstanceId}",
                 Info = new SensorInfo
                 {
                     Name = gyrometerInfo.Name,
-                    Description = $"Gyrometer 3D",
+                    Description = "Gyrometer 3D",
                     DeviceInstanceId = gyrometerInfo.DeviceInstanceId,
                     SensorType = gyrometerInfo.SensorType,
                     State = gyrometerInfo.State,
@@ -103,15 +98,11 @@ public class GyrometerRetriever(IDtpLog log) : IGyrometerRetriever
                     Capability = { "Gyrometer" }
                 }
             };
-
-            return gyrometerData;
         }
         catch (Exception e)
         {
-            const string errorMessage = GyrometerDiagnostic.CollectErrorMessage;
-            string logMessage = $"{nameof(CreateGyrometerDataEx)}: " +
-                                $"An exception occurred while creating {nameof(GyrometerDataEx)} : {e}";
-            _log.Error(errorMessage).Debug(logMessage);
+            _log.Error(GyrometerDiagnostic.CollectErrorMessage).Debug($"{nameof(CreateGyrometerDataEx)}: " +
+                $"An exception occurred while creating {nameof(GyrometerDataEx)} : {e}");
             return null;
         }
     }
