@@ -29,7 +29,7 @@ public class GyrometerDiagnostic : BaseDiagnosticPlugin
 
     internal const string CollectErrorMessage = "Failure executing the Gyrometer Telemetry Data Collection.";
     internal const string IdmName = "GyrometerIDM";
-    private UIEngine.uiEngineServerInterfaces _uiEngineInterfaceProxy;
+    private uiEngineServerInterfaces _uiEngineInterfaceProxy;
     private IDiagWrapperHelper _gyrometerWrapper;
     /// <summary>
     /// Created on first access so the wrapper is only built once a caller asks for item ids; later
@@ -164,13 +164,12 @@ public class GyrometerDiagnostic : BaseDiagnosticPlugin
         // requested before it starts; once running, InvokeUI and the polling delay receive the token.
         return await Task.Run(async () =>
         {
-            var progressPercentage = 0f;
             try
             {
                 // A clone is reported because progressData is changed again after this call and
                 // the receiver may read it later.
                 progress?.Report(progressData.Clone());
-                _log.Debug($"{nameof(GyrometerDiagnostic)}: Starting execution of {nameof(RunTestAsync)}: {progressPercentage}% done");
+                _log.Debug($"{nameof(GyrometerDiagnostic)}: Starting execution of {nameof(RunTestAsync)}: 0% done");
 
                 var testFinalResult = string.Empty;
 
@@ -184,8 +183,7 @@ public class GyrometerDiagnostic : BaseDiagnosticPlugin
                     while (testFinalResult == string.Empty)
                     {
                         await Task.Delay(TimeSpan.FromSeconds(1), cancellationToken);
-                        var testStatusInfoJson = await _uiEngineInterfaceProxy.GetTestStatus();
-                        testFinalResult = testStatusInfoJson;
+                        testFinalResult = await _uiEngineInterfaceProxy.GetTestStatus();
                     }
 
                     await _uiEngineInterfaceProxy.GetTestErrorCodes();
