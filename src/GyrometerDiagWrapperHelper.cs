@@ -21,7 +21,7 @@ internal class GyrometerDiagWrapperHelper : EmptyDiagWrapperHelper
         // Every line must have nine comma-separated fields to match; group 1 is the second field,
         // the device instance id.
         var configRegex = new Regex(".*,(.*),.*,.*,.*,.*,.*,.*,.*");
-        return configRegex.Matches(_wrapper.GetConfiguration()).Select(m => m.Groups[1]?.Value).ToList();
+        return configRegex.Matches(_wrapper.GetConfiguration()).Select(m => m.Groups[1].Value).ToList();
     }
     public override string GetDeviceInfo()
     {
